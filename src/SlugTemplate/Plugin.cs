@@ -277,6 +277,7 @@ namespace SlugTemplate
             On.Player.PickupPressed += Mushroom_Effect;
             On.Player.checkInput += Mushroom_Effect_Cooldown_Decrease;
             On.Player.GrabUpdate += Grab_Update_Enigma;
+            On.SaveState.LoadGame += The_Mark;
         }
 
         public static readonly PlayerFeature<int> MushroomEffect = PlayerInt("fenlator/mushroom_effect");

@@ -1,0 +1,54 @@
+// Replacement for SlugBase's characters and features: each character's JSON file in a mod's slugbase/
+// folder gives the values of its features.
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace SlugBase
+{
+    public static class SlugBaseCharacter
+    {
+        static readonly Dictionary<string, JObject> characters = new Dictionary<string, JObject>();
+
+        public static void LoadFolder(string folder)
+        {
+            foreach (var file in Directory.GetFiles(folder, "*.json"))
+            {
+                var character = JObject.Parse(File.ReadAllText(file));
+                characters[(string)character["id"]] = character;
+            }
+        }
+
+        internal static JToken Feature(string character, string id)
+            => character != null && characters.TryGetValue(character, out var json) ? json["features"]?[id] : null;
+    }
+}
+
+namespace SlugBase.Features
+{
+    public class Feature<T>
+    {
+        public readonly string ID;
+
+        public Feature(string id) => ID = id;
+    }
+
+    public class PlayerFeature<T> : Feature<T>
+    {
+        public PlayerFeature(string id) : base(id) { }
+
+        public bool TryGet(Player player, out T value)
+        {
+            var token = SlugBaseCharacter.Feature(player.SlugCatClass, ID);
+            value = token == null ? default : token.ToObject<T>();
+            return token != null;
+        }
+    }
+
+    public static class FeatureTypes
+    {
+        public static PlayerFeature<int> PlayerInt(string id) => new PlayerFeature<int>(id);
+        public static PlayerFeature<float> PlayerFloat(string id) => new PlayerFeature<float>(id);
+        public static Feature<bool> GameBool(string id) => new Feature<bool>(id);
+    }
+}
