@@ -20,7 +20,7 @@ namespace SlugBase
         }
 
         internal static JToken Feature(string character, string id)
-            => character != null && characters.TryGetValue(character, out var json) ? json["features"]?[id] : null;
+            => characters.TryGetValue(character, out var json) ? json["features"]?[id] : null;
     }
 }
 
