@@ -58,8 +58,8 @@ public class PluginTests
     public void PickupWithoutMapGivesNoBoost()
     {
         // Runs out any cooldown that an earlier test left, so that only the map decides.
-        Frames(Program.NewPlayer("Enigma", 0), 20);
         var player = Program.NewPlayer("Enigma", 0);
+        Frames(player, 20);
         Program.Frame(player, "pckp");
         Assert.Equal(0, player.mushroomCounter);
     }
