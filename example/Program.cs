@@ -64,7 +64,7 @@ public static class Program
         Console.WriteLine($"loaded {plugin.Name} {plugin.Version}");
         new RainWorld().OnModsInit();
         var save = new SaveState();
-        save.LoadGame("", new RainWorldGame());
+        save.LoadGame("", new RainWorldGame { StoryCharacter = args[0] });
         Console.WriteLine($"save loaded, the mark: {save.deathPersistentSaveData.theMark}");
 
         var player = NewPlayer(args[0], int.Parse(args[1]), args.Skip(2).ToArray());

@@ -11,6 +11,7 @@ public class RainWorld
 
 public class RainWorldGame
 {
+    public string StoryCharacter;
     int lastID;
 
     public int GetNewID() => ++lastID;

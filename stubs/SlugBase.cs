@@ -31,18 +31,22 @@ namespace SlugBase.Features
         public readonly string ID;
 
         public Feature(string id) => ID = id;
+
+        protected bool TryGet(string character, out T value)
+        {
+            var token = SlugBaseCharacter.Feature(character, ID);
+            value = token == null ? default : token.ToObject<T>();
+            return token != null;
+        }
+
+        public bool TryGet(RainWorldGame game, out T value) => TryGet(game.StoryCharacter, out value);
     }
 
     public class PlayerFeature<T> : Feature<T>
     {
         public PlayerFeature(string id) : base(id) { }
 
-        public bool TryGet(Player player, out T value)
-        {
-            var token = SlugBaseCharacter.Feature(player.SlugCatClass, ID);
-            value = token == null ? default : token.ToObject<T>();
-            return token != null;
-        }
+        public bool TryGet(Player player, out T value) => TryGet(player.SlugCatClass, out value);
     }
 
     public static class FeatureTypes

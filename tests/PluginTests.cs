@@ -2,8 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-// One class, so that the tests run one after another: the plug-in's hooks are static events and its
-// cooldown and crafting counter belong to its one instance.
+// One class, so that the tests run one after another: the plug-in's hooks are static events.
 public class PluginTests
 {
     static PluginTests() => Program.Enable(Path.Combine(AppContext.BaseDirectory, "slugbase"));
@@ -57,9 +56,7 @@ public class PluginTests
     [Fact]
     public void PickupWithoutMapGivesNoBoost()
     {
-        // Runs out any cooldown that an earlier test left, so that only the map decides.
         var player = Program.NewPlayer("Enigma", 0);
-        Frames(player, 20);
         Program.Frame(player, "pckp");
         Assert.Equal(0, player.mushroomCounter);
     }
@@ -67,8 +64,14 @@ public class PluginTests
     [Fact]
     public void HoldingPickupCraftsASpecialSpear()
     {
+        // A co-op partner that crafts nothing runs its own frames in between.
         var player = Program.NewPlayer("Enigma", 3, "spear");
-        Frames(player, 105, "pckp");
+        var partner = Program.NewPlayer("Enigma", 3);
+        for (int i = 0; i < 105; i++)
+        {
+            Program.Frame(player, "pckp");
+            Program.Frame(partner);
+        }
         Assert.Equal((3, 0f), (player.FoodInStomach, Held(player, 0).hue));
         Program.Frame(player, "pckp");
         Assert.Equal((2, 1.65f, 0), (player.FoodInStomach, Held(player, 0).hue, player.swallowAndRegurgitateCounter));
@@ -99,17 +102,22 @@ public class PluginTests
     [Fact]
     public void ACharacterWithoutTheFeaturesGetsNothing()
     {
+        // A swallow that the game has under way is left to it.
         var player = Program.NewPlayer("White", 3, "spear");
+        player.swallowAndRegurgitateCounter = 30;
         Program.Frame(player, "mp", "pckp");
         Frames(player, 106, "pckp");
-        Assert.Equal((0, 3, 0f), (player.mushroomCounter, player.FoodInStomach, Held(player, 0).hue));
+        Assert.Equal((0, 3, 0f, 30), (player.mushroomCounter, player.FoodInStomach, Held(player, 0).hue, player.swallowAndRegurgitateCounter));
     }
 
     [Fact]
     public void LoadingASaveGivesTheMark()
     {
         var save = new SaveState();
-        save.LoadGame("", new RainWorldGame());
+        save.LoadGame("", new RainWorldGame { StoryCharacter = "Enigma" });
         Assert.True(save.deathPersistentSaveData.theMark);
+        var otherSave = new SaveState();
+        otherSave.LoadGame("", new RainWorldGame { StoryCharacter = "White" });
+        Assert.False(otherSave.deathPersistentSaveData.theMark);
     }
 }

@@ -26,6 +26,8 @@ namespace SlugTemplate
         private void Mushroom_Effect(On.Player.orig_PickupPressed orig, Player self)
         {
             orig(self);
+            ref float MushroomEffectCooldown = ref MushroomEffectCooldowns.GetOrCreateValue(self).Value;
+            ref bool MushroomEfectRecharged = ref MushroomEfectRechargedStates.GetValue(self, _ => new(true)).Value;
 
             if(MushroomEffect.TryGet(self, out int bonus_food))
             {
@@ -45,6 +47,8 @@ namespace SlugTemplate
         private void Mushroom_Effect_Cooldown_Decrease(On.Player.orig_checkInput orig, Player self)
         {
             orig(self);
+            ref float MushroomEffectCooldown = ref MushroomEffectCooldowns.GetOrCreateValue(self).Value;
+            ref bool MushroomEfectRecharged = ref MushroomEfectRechargedStates.GetValue(self, _ => new(true)).Value;
 
             if(MushroomEffectCooldownDecrease.TryGet(self, out float mult))
             {
@@ -62,6 +66,7 @@ namespace SlugTemplate
         private void Grab_Update_Enigma(On.Player.orig_GrabUpdate orig, Player self, bool eu)
         {
             orig(self, eu);
+            ref int enigmaRegurgitateCounter = ref enigmaRegurgitateCounters.GetOrCreateValue(self).Value;
 
             bool yeag3 = false;
             int slotNum = 0;
@@ -143,10 +148,10 @@ namespace SlugTemplate
                     }
                 }
             }
-            else
+            else if(enigmaRegurgitateCounter > 0)
             {
-                // Any frame without a craftable spear under pickup drops progress straight to
-                // zero.
+                // Any frame without a craftable spear under pickup drops crafting progress straight
+                // to zero; otherwise the vanilla swallow counter is left to the game.
                 enigmaRegurgitateCounter = 0;
                 self.swallowAndRegurgitateCounter = enigmaRegurgitateCounter;
             }
@@ -262,7 +267,8 @@ namespace SlugTemplate
         {
             orig(self, str, game);
             // Set after the original load so loaded save data cannot overwrite it.
-            self.deathPersistentSaveData.theMark = true;
+            if(TheMark.TryGet(game, out bool hasMark) && hasMark)
+                self.deathPersistentSaveData.theMark = true;
         }
 
         //Constants
@@ -283,13 +289,12 @@ namespace SlugTemplate
         public static readonly PlayerFeature<int> MushroomEffect = PlayerInt("fenlator/mushroom_effect");
         public static readonly PlayerFeature<float> MushroomEffectCooldownDecrease = PlayerFloat("fenlator/mushroom_effect_cooldown_decrease");
         /// <summary>
-        /// Cooldown state is stored per plugin instance rather than per player, so all players
-        /// share one cooldown.
+        /// Cooldown state is stored per player, so each player has a cooldown of its own.
         /// </summary>
-        private float MushroomEffectCooldown = 0;
-        private bool MushroomEfectRecharged = true;
+        private readonly ConditionalWeakTable<Player, StrongBox<float>> MushroomEffectCooldowns = new();
+        private readonly ConditionalWeakTable<Player, StrongBox<bool>> MushroomEfectRechargedStates = new();
         public static readonly PlayerFeature<int> MakeSpecialSpear = PlayerInt("fenlator/make_special_spear");
         public static readonly Feature<bool> TheMark = GameBool("fenlator/the_mark");
-        private int enigmaRegurgitateCounter = 0;
+        private readonly ConditionalWeakTable<Player, StrongBox<int>> enigmaRegurgitateCounters = new();
     }
 }
