@@ -68,7 +68,7 @@ namespace SlugTemplate
             orig(self, eu);
             ref int enigmaRegurgitateCounter = ref enigmaRegurgitateCounters.GetOrCreateValue(self).Value;
 
-            bool yeag3 = false;
+            bool craftingThisFrame = false;
             int slotNum = 0;
 
             // Only the current frame's pickup input starts crafting; slotNum is assigned but never
@@ -78,12 +78,12 @@ namespace SlugTemplate
                 if(Can_Be_Crafted_Enigma(self))
                 {
                     self.craftingObject = true;
-                    yeag3 = true;
+                    craftingThisFrame = true;
                     slotNum = -1;
                 }
             }
 
-            int num6 = 0;
+            int eatGrasp = 0;
 
             // With MMF active, a creature held in the second hand is checked for eating when the
             // first hand holds no creature.
@@ -93,26 +93,26 @@ namespace SlugTemplate
                 {
                     if (self.grasps[1] != null && self.grasps[1].grabbed is Creature)
                     {
-                        num6 = 1;
+                        eatGrasp = 1;
                     }
                 }
             }
 
             // Holding pickup on an edible creature with meat leaves the hold to eating, so
             // crafting progress is left unchanged this frame.
-            if(self.input[0].pckp == true && self.grasps[num6] != null && self.grasps[num6].grabbed is Creature && self.CanEatMeat(self.grasps[num6].grabbed as Creature) && (self.grasps[num6].grabbed as Creature).Template.meatPoints > 0)
+            if(self.input[0].pckp == true && self.grasps[eatGrasp] != null && self.grasps[eatGrasp].grabbed is Creature && self.CanEatMeat(self.grasps[eatGrasp].grabbed as Creature) && (self.grasps[eatGrasp].grabbed as Creature).Template.meatPoints > 0)
             {
                 return;
             }
 
             // Releasing pickup mid-meal after more than 60 eat ticks also returns early, keeping
             // the counter as it is.
-            if(self.input[0].pckp == false && self.grasps[num6] != null && self.eatMeat > 60)
+            if(self.input[0].pckp == false && self.grasps[eatGrasp] != null && self.eatMeat > 60)
             {
                 return;
             }
 
-            if(yeag3)
+            if(craftingThisFrame)
             {
                 if(self.craftingObject)
                 {
@@ -206,15 +206,15 @@ namespace SlugTemplate
                 {
                     if(self.grasps[i] != null)
                     {
-                        AbstractPhysicalObject APOvariable = self.grasps[i].grabbed.abstractPhysicalObject;
+                        AbstractPhysicalObject heldObject = self.grasps[i].grabbed.abstractPhysicalObject;
 
                         // Explosive spears are skipped; only the first qualifying grasp is
                         // converted per call.
-                        if(APOvariable.type == AbstractPhysicalObject.AbstractObjectType.Spear && (APOvariable as AbstractSpear).explosive == false)
+                        if(heldObject.type == AbstractPhysicalObject.AbstractObjectType.Spear && (heldObject as AbstractSpear).explosive == false)
                         {
                             // A charged electric spear shocks the player for 200 ticks of stun and
                             // spasm instead, without spending food or removing the spear.
-                            if((APOvariable as AbstractSpear).electric == true && (APOvariable as AbstractSpear).electricCharge > 0)
+                            if((heldObject as AbstractSpear).electric == true && (heldObject as AbstractSpear).electricCharge > 0)
                             {
                                 self.room.AddObject(new ZapCoil.ZapFlash(self.firstChunk.pos, 10f));
                                 self.room.PlaySound(SoundID.Zapper_Zap, self.firstChunk.pos, 1f, 1.5f + Random.value * 1.5f);
@@ -231,8 +231,8 @@ namespace SlugTemplate
                             // The old spear is released and removed from both its realized and
                             // abstract room before food is subtracted.
                             self.ReleaseGrasp(i);
-                            APOvariable.realizedObject.RemoveFromRoom();
-                            self.room.abstractRoom.RemoveEntity(APOvariable);
+                            heldObject.realizedObject.RemoveFromRoom();
+                            self.room.abstractRoom.RemoveEntity(heldObject);
                             self.SubtractFood(convertPointCost);
 
                             // The replacement is a new non-explosive abstract spear with hue 1.65,
