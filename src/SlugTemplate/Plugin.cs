@@ -170,21 +170,19 @@ namespace SlugTemplate
         private AbstractPhysicalObject.AbstractObjectType Make_Special_Spear(Player self)
         {
             //if you have something edible in hand, return null
-            Creature.Grasp[] array3 = self.grasps;
-
             if(MakeSpecialSpear.TryGet(self, out int spearFoodRequirement))
             {
-                for(int slotNumSPEAR = 0; slotNumSPEAR < array3.Length; slotNumSPEAR++)
+                for(int slotNumSPEAR = 0; slotNumSPEAR < self.grasps.Length; slotNumSPEAR++)
                 {
                     // Any edible item in either hand blocks crafting, so eating takes priority.
-                    if(array3[slotNumSPEAR] != null && array3[slotNumSPEAR].grabbed is IPlayerEdible && (array3[slotNumSPEAR].grabbed as IPlayerEdible).Edible == true)
+                    if(self.grasps[slotNumSPEAR] != null && self.grasps[slotNumSPEAR].grabbed is IPlayerEdible && (self.grasps[slotNumSPEAR].grabbed as IPlayerEdible).Edible == true)
                         return null;
                 }
 
                 // The spear must be plain: not explosive and hue 0. When it sits in the second
                 // hand, the first hand must be empty and the stomach must hold nothing.
-                if((array3[0] != null && array3[0].grabbed is Spear && ((array3[0].grabbed as Spear).abstractSpear.explosive == false) && ((array3[0].grabbed as Spear).abstractSpear.hue == 0))
-                    || (array3[0] == null && array3[1] != null && array3[1].grabbed is Spear && ((array3[1].grabbed as Spear).abstractSpear.explosive == false) && ((array3[1].grabbed as Spear).abstractSpear.hue == 0) && self.objectInStomach == null))
+                if((self.grasps[0] != null && self.grasps[0].grabbed is Spear && ((self.grasps[0].grabbed as Spear).abstractSpear.explosive == false) && ((self.grasps[0].grabbed as Spear).abstractSpear.hue == 0))
+                    || (self.grasps[0] == null && self.grasps[1] != null && self.grasps[1].grabbed is Spear && ((self.grasps[1].grabbed as Spear).abstractSpear.explosive == false) && ((self.grasps[1].grabbed as Spear).abstractSpear.hue == 0) && self.objectInStomach == null))
                 {
                     // Returns null when stored food is below the feature's cost, so crafting never
                     // starts without enough food.
